@@ -305,7 +305,7 @@ public class MenuButton : MonoBehaviour {
 				toggleSwitchControlsPopup(false); //Called from scrollwheel menu button/key
 				// Options map to 1 = digital, 2 = analogue, 3 = tilt; the 1 fallback is never
 				// reached because one of the three flags is set.
-				toggleVerifyControlChoice(setControlAnalog ? 1 : setControlDigital ? 2 : setControlTilt ? 3 : 1, false);				
+				toggleVerifyControlChoice(setControlDigital ? 1 : setControlAnalog ? 2 : setControlTilt ? 3 : 1, false);				
 			}
 			
 			if (yesVerifyControlSwitch) {

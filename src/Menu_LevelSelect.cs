@@ -310,6 +310,7 @@ public class Menu_LevelSelect : MonoBehaviour {
 		self.screen_ingame.gameObject.SetActive(true);
 		self.screen_menu.gameObject.SetActive(false);
 		Persistent.self.pointerThing.SetActive(true);
+		ControlHandler.showControls();
 		
 		if (currentLevelID == 1) {
 			// Only levels 1 and 11 call popToast here, so the level 3 toast never shows from this

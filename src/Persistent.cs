@@ -99,6 +99,7 @@ public class Persistent : MonoBehaviour
             DontDestroyOnLoad(gameObject);
 
 			PoolManager.init();
+			AdHandler.init();
 			
         	hitSource = gameObject.AddComponent<AudioSource>();
 

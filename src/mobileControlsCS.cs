@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Referenced by Menu_LevelSelect.mobControls; nothing calls a member.
+/// </summary>
+public class mobileControlsCS : MonoBehaviour {
+}
