@@ -64,6 +64,8 @@ public static class Scenes
     /// <summary>Scene 1: cameras, Persistent, the menus, the in-game screens and the HUD.</summary>
     static void MainScene()
     {
+        // Built first, so level select reads F6 before Persistent turns testing on.
+        GameObject levelSelect = Obj("LevelSelect", null, false);
         GameObject mainCamera = Obj("Main Camera");
         mainCamera.tag = "MainCamera";
         mainCamera.transform.position = new Vector3(0f, 500f, -10f);
@@ -127,7 +129,6 @@ public static class Scenes
         Button("Exit", screens.backScreen.transform, 0.65f, 0.45f, b => b.preExit_ExitButton = true);
         Button("RateMe", screens.backScreen.transform, 0.5f, 0.25f, b => b.rateMeButton = true);
 
-        GameObject levelSelect = Obj("LevelSelect", null, false);
         Menu_Intro intro = Obj("Intro").AddComponent<Menu_Intro>();
         persistent.introMenu = intro.gameObject;
         intro.levelSelect = levelSelect;
@@ -231,7 +232,7 @@ public static class Scenes
     {
         GameObject vehicle = Obj(name);
         Motorcycle_Controller controller = Obj("Controller", vehicle.transform).AddComponent<Motorcycle_Controller>();
-        GameObject body = Box("Body", vehicle.transform, new Vector3(0f, 0.55f, 0f), Vector3.one);
+        GameObject body = Box("Body", vehicle.transform, new Vector3(0f, 0.8f, 0f), Vector3.one);
         body.GetComponent<BoxCollider>().size = new Vector3(2.4f, 0.3f, 1.6f);
         body.AddComponent<AudioSource>();
         controller.body = body.AddComponent<Rigidbody>();
@@ -259,7 +260,7 @@ public static class Scenes
     static Rigidbody Wheel(string name, Transform body, float z)
     {
         GameObject wheel = Obj(name, body);
-        wheel.transform.localPosition = new Vector3(0f, -0.35f, z);
+        wheel.transform.localPosition = new Vector3(0f, -0.6f, z);
         wheel.AddComponent<SphereCollider>().radius = 0.2f;
         Rigidbody rb = wheel.AddComponent<Rigidbody>();
         rb.isKinematic = true;

@@ -37,7 +37,11 @@ public class BodyTrigger : MonoBehaviour {
 		touched(other);
 	}
 
+	// Once the level is finished the trigger does nothing more.
 	private void touched (Collider other) {
+		if (finish) {
+			return;
+		}
 		LoopScript hoop = other.GetComponent<LoopScript>();
 		if (hoop != null) {
 			hoop.planeContact();

@@ -27,7 +27,7 @@ public class LoopScript : MonoBehaviour {
 	private bool lastCurrent;
 	
 	private float scaleVal = 1f;
-    public static SphereCollider ringCollider;
+    public SphereCollider ringCollider;
 	
 	void Start () {
         ringCollider = this.transform.GetComponent<SphereCollider>();
