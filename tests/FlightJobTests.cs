@@ -12,6 +12,7 @@ public class FlightJobTests
         Assert.Contains("buttons: MoreGamesIngame, Up, Down, Left, Right, Brake, Throttle, SwitchControls, ExitIngame, RestartIngame, Battery4", held);
         Assert.Contains("plane: at (0.00, 0.80, 0.00)", held);
         Assert.Contains("numPlays = 1", held);
+        Assert.DoesNotContain("Exception", held);
         Assert.Contains("text HUDText: On Ground", run.Play("press Space\nwait 30\nlook"));
 
         GameRun eleven = new GameRun();

@@ -47,6 +47,8 @@ public class ScreenJobTests
         Assert.True((bool)run.Get("Persistent", "accelerometer"));
         Assert.DoesNotContain("Num Plays: 3", kept);
         Assert.Contains("screen: Level 1\n", kept);
+        Assert.Contains("[log] Set analogue", run.Play("wait 35\ntap SwitchControls\nwait 35\ntap SetAnalog\nwait 35\ntap VerifyYes\nwait 5"));
+        Assert.True((bool)run.Get("Persistent", "analogue"));
     }
 
     [Fact]
