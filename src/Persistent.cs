@@ -86,7 +86,7 @@ public class Persistent : MonoBehaviour
 
     /// <summary>
     /// Only the first instance is kept and survives scene loads; later copies are destroyed, so
-    /// PoolManager.init runs once.
+    /// PoolManager.init and AdHandler.init run once.
     /// </summary>
     private void Awake()
     {

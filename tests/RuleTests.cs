@@ -138,6 +138,10 @@ public class RuleTests
         GameRun.Call(next, "doNextLevel");
         Assert.Contains("buttons: YesRate, NoRate", run.Play("look\nprefs"));
         Assert.Contains("shownRateScreen = 1", run.Output);
+        string rated = run.Play("wait 35\ntap YesRate\nwait 2\nlook");
+        Assert.Contains("[page] opened market://details?id=com.i6.AirplaneRCSimulator3d2", rated);
+        Assert.Contains("menu: 1(open)", rated);
+        run.Set("Menu_LevelSelect", "currentLevelID", 12);
         GameRun.Call(next, "doNextLevel");
         Assert.Contains("text HUDText: Level 13", run.Play("wait 5\nlook"));
 
