@@ -27,9 +27,19 @@ public sealed class GameRun
     readonly StringWriter output = new StringWriter();
     public readonly string Prefs;
 
+    static string NewPrefsFile() => Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+
+    /// <summary>A prefs file with progress saved up to levelMax, plus more lines in the stand-in's format.</summary>
+    public static string PrefsWith(int levelMax, string more = "")
+    {
+        string prefs = NewPrefsFile();
+        File.WriteAllText(prefs, "levelMax\tint\t" + levelMax + "\n" + more);
+        return prefs;
+    }
+
     public GameRun(string prefs = null)
     {
-        Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt");
+        Prefs = prefs ?? NewPrefsFile();
         Type("UnityEngine.Engine").GetField("Out").SetValue(null, output);
         Type("Program").GetMethod("Boot").Invoke(null, new object[] { Prefs });
     }

@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 public class MenuJobTests
@@ -35,9 +34,7 @@ public class MenuJobTests
         Assert.Contains("text Toast: Finish level 12 to unlock!", shown);
         Assert.Contains("playerVehicle = BluePlaneVehicle", shown);
 
-        string prefs = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".txt");
-        File.WriteAllText(prefs, "levelMax\tint\t13\n");
-        GameRun unlocked = new GameRun(prefs);
+        GameRun unlocked = new GameRun(GameRun.PrefsWith(13));
         Assert.Contains("playerVehicleBtn = IAB_Package_2_1", unlocked.Play(GameRun.ToLevelSelect + "tap IAB_Package_2_1\nprefs"));
         Assert.Equal(1f, GameRun.Get(GameRun.Get(unlocked.Find("IAB_Container_2", "UnityEngine.GUITexture"), "color"), "a"));
         Assert.Equal(0.3f, GameRun.Get(GameRun.Get(unlocked.Find("IAB_Container_0", "UnityEngine.GUITexture"), "color"), "a"));

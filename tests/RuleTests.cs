@@ -1,15 +1,7 @@
-using System.IO;
 using Xunit;
 
 public class RuleTests
 {
-    static string PrefsWith(int levelMax, string more = "")
-    {
-        string prefs = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".txt");
-        File.WriteAllText(prefs, "levelMax\tint\t" + levelMax + "\n" + more);
-        return prefs;
-    }
-
     static float Field(object o, string path)
     {
         foreach (string member in path.Split('.')) o = GameRun.Get(o, member);
@@ -145,7 +137,7 @@ public class RuleTests
         GameRun.Call(next, "doNextLevel");
         Assert.Contains("text HUDText: Level 13", run.Play("wait 5\nlook"));
 
-        GameRun last = new GameRun(PrefsWith(20, "shownRateScreen\tint\t1\n"));
+        GameRun last = new GameRun(GameRun.PrefsWith(20, "shownRateScreen\tint\t1\n"));
         last.Play(GameRun.ToLevelSelect + "tap 20\nwait 5");
         GameRun.Call(NextButton(last), "doNextLevel");
         Assert.Contains("menu: 1(open)", last.Play("wait 2\nlook"));
@@ -155,7 +147,7 @@ public class RuleTests
     [Fact]
     public void CompletingALevelUnlocksTheNextOnlyFromTheHighestAndNeverPastTwenty()
     {
-        GameRun run = new GameRun(PrefsWith(5));
+        GameRun run = new GameRun(GameRun.PrefsWith(5));
         run.Play(GameRun.ToLevelSelect + "tap 1\nwait 5");
         run.Set("Menu_LevelSelect", "currentLevelID", 3);
         run.Call("Menu_LevelSelect", "LevelComplete");
@@ -164,7 +156,7 @@ public class RuleTests
         run.Call("Menu_LevelSelect", "LevelComplete");
         Assert.Contains("levelMax = 6", run.Play("prefs"));
 
-        GameRun last = new GameRun(PrefsWith(20));
+        GameRun last = new GameRun(GameRun.PrefsWith(20));
         last.Play(GameRun.ToLevelSelect + "tap 20\nwait 5");
         last.Call("Menu_LevelSelect", "LevelComplete");
         Assert.Contains("levelMax = 20", last.Play("prefs"));
