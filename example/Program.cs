@@ -109,8 +109,8 @@ public static class Program
     static void Look()
     {
         Camera main = Camera.main;
-        bool popup = Persistent.self.secondCamera.enabled;
-        Engine.Print("screen: " + Persistent.curScreen + (popup ? " (exit popup)" : "") + (Time.timeScale == 0f ? " (paused)" : ""));
+        bool popup = Persistent.self != null && Persistent.self.secondCamera.enabled;
+        Engine.Print("screen: " + (Persistent.self != null ? Persistent.curScreen : "loading") + (popup ? " (exit popup)" : "") + (Time.timeScale == 0f ? " (paused)" : ""));
         Engine.Print("camera: " + (main != null ? main.name : "none") + (popup ? ", Second Camera" : ""));
         List<GameObject> shown = All().Where(go => go.activeInHierarchy && (popup || !Under(go, "ExitPopup"))).ToList();
         Engine.Print("buttons: " + string.Join(", ", shown.Where(go => go.guiTexture != null && go.guiTexture.enabled).Select(go => go.name)));

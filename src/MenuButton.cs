@@ -250,10 +250,10 @@ public class MenuButton : MonoBehaviour {
 				}
 			}
 			if (menuButton || exitIngame) {
+				GoogleAnalytics.recordEvent("Level Exited: "+Menu_LevelSelect.currentLevelID);
 				Persistent.ForceRemoveToast();
 				Persistent.self.setCurScreen("levelselect");
 				Menu_LevelSelect.show();
-				GoogleAnalytics.recordEvent("Level Exited: "+Menu_LevelSelect.currentLevelID);
 			}
 			if (nextButton) {
 				doNextLevel();

@@ -62,6 +62,7 @@ public class ScreenJobTests
         GameRun menu = new GameRun();
         string removed = menu.Play(GameRun.ToLevelSelect + "tap 1\nwait 50\ntap ExitIngame\nlook");
         Assert.Contains("screen: levelselect", removed);
+        Assert.Contains("[analytics] Level Exited: 1", removed);
         Assert.DoesNotContain("text Toast", removed.Substring(removed.LastIndexOf("> look")));
     }
 }
