@@ -94,6 +94,9 @@ public class AdHandler {
 	/// </summary>
 	public static void showTopRightAdvert(bool bottom = false, int x_pos = 0){
 		setTestDevices();
+		if(!willAdvertShow()){
+			return;
+		}
 		
 		AdMobAdPlacement pos = AdMobAdPlacement.TOP_RIGHT;
 		if(bottom){

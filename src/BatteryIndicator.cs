@@ -59,8 +59,8 @@ public class BatteryIndicator : MonoBehaviour
 	public static void setValue(int inValue)
 	{
 		// && binds before ||. Any value of 2 or more is taken. 0 or 1 is taken only when coming
-		// from 2 or more, so repeated low readings don't reset the blink.
-		if(inValue < 2 && batteryValue >= 2 || inValue >= 2)
+		// from 2 or more or from hidden (-1), so repeated low readings don't reset the blink.
+		if(inValue < 2 && (batteryValue >= 2 || batteryValue < 0) || inValue >= 2)
 		{
 			batteryValue = inValue;
 			updateValues();

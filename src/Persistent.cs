@@ -135,10 +135,10 @@ public class Persistent : MonoBehaviour
     void OnApplicationFocus(bool focusStatus) {
         if (focusStatus)
         {
-            paused = true;
+            paused = false;
         }
         else {
-            paused = false;
+            paused = true;
         }
     }
 

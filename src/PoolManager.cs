@@ -50,7 +50,8 @@ public class PoolManager : MonoBehaviour
 	public static void clearPools() {
 		if (!disableMe) {
 			
-		// Lists are removed from index 0 until none remain.
+		// Lists are removed from index 0 until none remain, each with its name, so killGameObject
+		// still finds a name's list at the name's index.
 		while (pooledObjects.Count > 0) {
 				
 				if (pooledObjects[0] != null) {
@@ -66,6 +67,7 @@ public class PoolManager : MonoBehaviour
 				}
 				//clear current index
 				pooledObjects.RemoveAt(0);
+				pooledNames.RemoveAt(0);
 			}
 		}
 		

@@ -18,6 +18,7 @@ public class PartsJobTests
         run.Call("AdHandler", "showLargeAd");
         run.Call("AdHandler", "requestInterstitial", true);
         run.Call("AdHandler", "hideAdverts");
+        run.Call("AdHandler", "showTopRightAdvert", true, 1);
         Assert.Equal(before, run.Output.Length);
     }
 

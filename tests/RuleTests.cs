@@ -9,7 +9,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void BatteryTakesHighValuesAlwaysLowOnesOnlyFromHighAndBlinksWhenLow()
+    public void BatteryTakesHighValuesAlwaysLowOnesOnlyFromHighOrHiddenAndBlinksWhenLow()
     {
         GameRun run = new GameRun();
         run.Play("wait 60");
@@ -23,6 +23,8 @@ public class RuleTests
         Assert.Null(run.Find("Battery1"));
         run.Call("BatteryIndicator", "hideAll");
         Assert.Null(run.Find("Battery0"));
+        run.Call("BatteryIndicator", "setValue", 1);
+        Assert.NotNull(run.Find("Battery1"));
     }
 
     [Fact]
