@@ -50,7 +50,7 @@ public class CameraFollow2D : MonoBehaviour {
 	}
 	
     void LateUpdate() {
-        if(target != null && camTargPos != null && Menu_LevelSelect.playing) {
+        if(cam != null && target != null && camTargPos != null && Menu_LevelSelect.playing) {
             // Eases a fixed share of the remaining gap each frame: at 60 fps that is 0.06, or 6%.
             // The share reaches 1 at a frame time of about 0.28 s.
             float speedVal = Time.deltaTime * 3.6f;

@@ -200,7 +200,8 @@ public class IAB_ButtonHandler : MonoBehaviour
 					if(Input.GetMouseButtonDown(0) && hit.collider != null && hit.collider.gameObject.GetComponent<MeshRenderer>() != null) //Check to see if a 3D object was clicked
 					{
 						// Matching uses Contains, so objects such as IAB_Package_1_Lock also pass
-						// the checks below. The order 0, 1, 2 decides which branch takes a name.
+						// the checks below; package 1 selects its own button even through its lock.
+						// The order 0, 1, 2 decides which branch takes a name.
 						if(hit.collider.gameObject.name.Contains("IAB_Package"))
 						{
 							if(Persistent.self != null)
@@ -216,7 +217,7 @@ public class IAB_ButtonHandler : MonoBehaviour
 							{
 								if(PlayerPrefs.GetInt("levelMax") > 7)
 								{
-									setVehicle("WhitePlaneVehicle", hit.collider.gameObject.name);
+									setVehicle("WhitePlaneVehicle", "IAB_Package_1");
 								}
 							}
 							else if(hit.collider.gameObject.name.Contains("IAB_Package_2"))

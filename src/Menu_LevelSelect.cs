@@ -131,7 +131,7 @@ public class Menu_LevelSelect : MonoBehaviour {
 					Ray ray2 = Camera.main.ScreenPointToRay(th.position);
 					RaycastHit hit2;
 		
-					if (Physics.Raycast(ray2,out hit2) && hit2.collider.gameObject.GetComponent<MeshRenderer>().enabled == false) {
+					if (Physics.Raycast(ray2,out hit2) && hit2.collider.gameObject.GetComponent<MeshRenderer>() != null && hit2.collider.gameObject.GetComponent<MeshRenderer>().enabled == false) {
 						if (loadingScreen != null) {
 							loadingScreen.SetActive(true);
 						}

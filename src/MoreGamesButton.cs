@@ -15,13 +15,13 @@ public class MoreGamesButton : MonoBehaviour {
 	private bool wasDown;
 	
 	/// <summary>
-	/// Unlike MenuButton, any touch over the button fires on every frame it is held, so one long
-	/// press can open the link several times.
+	/// A touch fires only in the frame it begins over the button, so one long press opens the link
+	/// once.
 	/// </summary>
 	private bool clicked () {
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
 			foreach (Touch t in Input.touches) {
-				if (GetComponent<GUITexture>().HitTest(t.position)) {
+				if (t.phase == TouchPhase.Began && GetComponent<GUITexture>().HitTest(t.position)) {
 					return true;
 				}
 			}

@@ -109,7 +109,7 @@ public class PoolManager : MonoBehaviour
 				
 					pooledObjects[i].Add(ojObj = inst(pooledNames[i]));
 					ojObj.transform.parent = poolHolder.transform;
-					ojObj.name.Replace("_POOL",string.Empty).Replace("(Clone)",string.Empty).Replace("_REPOOL",string.Empty);
+					ojObj.name = ojObj.name.Replace("_POOL",string.Empty).Replace("(Clone)",string.Empty).Replace("_REPOOL",string.Empty);
 					ojObj.name += "_POOL";
 					ojObj.SetActive(false);
 					
