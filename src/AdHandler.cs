@@ -74,9 +74,9 @@ public class AdHandler {
 	}
 
 	public static bool isTablet(){
-		float  width = (float) Screen.currentResolution.width;
-		float height = (float) Screen.currentResolution.height;
-		float dpi = (float) Screen.dpi;
+		float  width = Screen.currentResolution.width;
+		float height = Screen.currentResolution.height;
+		float dpi = Screen.dpi;
 	
 		// Diagonal size in inches, floored to hundredths. For example, 720x1280 at 320 dpi gives
 		// 2.25 and 4.0, which is about 4.58 inches, so not a tablet. A dpi of 0 makes the

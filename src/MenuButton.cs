@@ -396,7 +396,7 @@ public class MenuButton : MonoBehaviour {
 		}
 		
 		//Reset hoop scale. 
-		GameObject[] hoops = GameObject.FindGameObjectsWithTag("HoopTrigger") as GameObject[];
+		GameObject[] hoops = GameObject.FindGameObjectsWithTag("HoopTrigger");
 		foreach (GameObject hoop in hoops) {
         	hoop.SendMessage("resetScale");
 		}

@@ -45,7 +45,7 @@ public class Menu_LevelSelect : MonoBehaviour {
 		for (int i=1;i<PlayerPrefs.GetInt("levelMax")+1;i++) {
 			// Unlocked level buttons are shown by turning their MeshRenderer off. A button whose
 			// renderer is off counts as clickable.
-			if ((bool)GameObject.Find(i.ToString())) {
+			if (GameObject.Find(i.ToString())) {
 				GameObject.Find(i.ToString()).GetComponent<MeshRenderer>().enabled = false;
 			}
 		}
