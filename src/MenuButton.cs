@@ -79,7 +79,6 @@ public class MenuButton : MonoBehaviour {
 	/// or not.
 	/// </summary>
 	private bool anyFingersDown () {
-		bool ret = false;
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
 			foreach (Touch t in Input.touches) {
 				if (GetComponent<GUITexture>().HitTest(t.position)) {
@@ -89,7 +88,7 @@ public class MenuButton : MonoBehaviour {
 		} else {
 			return GetComponent<GUITexture>().HitTest(Input.mousePosition);
 		}
-		return ret;
+		return false;
 	}
 	
 	

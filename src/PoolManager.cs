@@ -143,8 +143,7 @@ public class PoolManager : MonoBehaviour
 							prefabReference = pooledObjects[idx][1];
 							pooledObjects[idx].Remove(prefabReference);
 						} else {
-							var asdf = pooledObjects[idx][0].gameObject;
-							prefabReference = Instantiate(asdf) as GameObject;
+							prefabReference = Instantiate(pooledObjects[idx][0].gameObject) as GameObject;
 						}
 						
 						// Suffixes are stripped so killGameObject can match the name to its pool.
@@ -177,8 +176,7 @@ public class PoolManager : MonoBehaviour
         var prefabReference = Resources.Load(inString, typeof(GameObject));
         return Instantiate(prefabReference) as GameObject;
 		} else {
-			GameObject ojectNull = new GameObject("PoolManager is Disabled");
-			return ojectNull;
+			return new GameObject("PoolManager is Disabled");
 		}
 		
     }
