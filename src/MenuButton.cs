@@ -285,12 +285,12 @@ public class MenuButton : MonoBehaviour {
 			if (Persistent.self != null && Menu_Intro.self != null) {
 				if (digitalButton) {
 					Persistent.analogue = false;
-					Menu_Intro.gogo();
+					Menu_Intro.goToLevelSelect();
 					NativeTools.doToast("Don't forget to rate the game if you enjoy it!");
 				}
 				if (analogueButton) {
 					Persistent.analogue = true;
-					Menu_Intro.gogo();
+					Menu_Intro.goToLevelSelect();
 					NativeTools.doToast("Don't forget to rate the game if you enjoy it!");
 				}
 			}

@@ -29,8 +29,8 @@ public class Menu_Intro : MonoBehaviour {
 		}
 	}
 	private void Update () {
-		// The corner advert is requested once. The static flag stays set until gogogo clears it
-		// for the next visit to the intro.
+		// The corner advert is requested once. The static flag stays set until showLevelSelect
+		// clears it for the next visit to the intro.
 		if (Persistent.self != null && !Persistent.disableAds && !addedAdmob) {
 			addedAdmob = true;
 			AdHandler.showTopRightAdvert(true,1);
@@ -44,16 +44,16 @@ public class Menu_Intro : MonoBehaviour {
 		frameCount++;
 	}
 	
-	public static void gogo () {
+	public static void goToLevelSelect () {
 		if (self != null) {
-			self.gogogo();
+			self.showLevelSelect();
 		}
 	}
 	
 	private bool escWasDown;
 
 	
-	private void gogogo () {
+	private void showLevelSelect () {
 		Persistent.self.setCurScreen("levelselect");
 		levelSelect.SetActive(true);
 		Menu_LevelSelect.show();

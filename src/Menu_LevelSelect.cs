@@ -237,14 +237,14 @@ public class Menu_LevelSelect : MonoBehaviour {
 	private static void continueLoadingLevel (int inLevel) {
 		levelCache = -1;
 		
-		string levelTMP = "lev_"+inLevel.ToString();
+		string levelName = "lev_"+inLevel.ToString();
 		if (currentLevelID != inLevel) {
 			// Also skipped when loading the current level again; on a restart the level object
 			// already exists.
-			levelInstance = Instantiate(Resources.Load(levelTMP,typeof(GameObject))) as GameObject;
+			levelInstance = Instantiate(Resources.Load(levelName,typeof(GameObject))) as GameObject;
 		}
 		bikeInstance = Instantiate(Resources.Load(bikeString,typeof(GameObject))) as GameObject;
-		currentLevel = levelTMP;
+		currentLevel = levelName;
 		currentLevelID = inLevel;
 		self.gameObject.SetActive(false);
 	}

@@ -101,17 +101,17 @@ public class PoolManager : MonoBehaviour
 				pooledObjects.Add(new List<GameObject>());
 			}
 			
-			GameObject ojObj;
+			GameObject pooledCopy;
 			
 			for (int i=0; i<pooledNames.Count; i++) {
 					
 			for (int o=0; o<poolMax; o++) {
 				
-					pooledObjects[i].Add(ojObj = inst(pooledNames[i]));
-					ojObj.transform.parent = poolHolder.transform;
-					ojObj.name = ojObj.name.Replace("_POOL",string.Empty).Replace("(Clone)",string.Empty).Replace("_REPOOL",string.Empty);
-					ojObj.name += "_POOL";
-					ojObj.SetActive(false);
+					pooledObjects[i].Add(pooledCopy = inst(pooledNames[i]));
+					pooledCopy.transform.parent = poolHolder.transform;
+					pooledCopy.name = pooledCopy.name.Replace("_POOL",string.Empty).Replace("(Clone)",string.Empty).Replace("_REPOOL",string.Empty);
+					pooledCopy.name += "_POOL";
+					pooledCopy.SetActive(false);
 					
 				}
 			}
